@@ -44,10 +44,9 @@ public class GameTests
         Load("Jeu");
         Host.Joueur.transform.rotation = Quaternion.LookRotation(new Vector3(3, 0, 4));
         var body = Host.Joueur.GetComponent<Moove>().Body.transform;
-        float charge = 0;
         Host.Finger(TouchPhase.Began, 0, 0);
-        for (int i = 0; i < 30; i++, charge += Time.deltaTime * 8)
-            if (i > 0) Host.Finger(TouchPhase.Stationary, 0, 0);
+        for (int i = 1; i < 30; i++) Host.Finger(TouchPhase.Stationary, 0, 0);
+        var charge = 30 * Time.deltaTime * 8;
         Assert.Equal(1 - charge / 20, body.localScale.y, 4);
         Host.Finger(null, 0, 0);
         var velocity = new Vector3(0.6f * 2 * charge / 10, 1.8f, 0.8f * 2 * charge / 10) * 3.5f;
