@@ -155,9 +155,9 @@ public static class Host
         Finger(TouchPhase.Began, x, 0);
         while (x != pixels)
         {
-            var step = Math.Clamp(pixels - x, -5, 5);
-            x += step;
-            Finger(TouchPhase.Moved, x, step);
+            var next = Math.Abs(pixels - x) <= 5 ? pixels : x + Math.Sign(pixels) * 5;
+            Finger(TouchPhase.Moved, next, next - x);
+            x = next;
         }
         Finger(TouchPhase.Ended, x, 0);
         Finger(null, 0, 0);
