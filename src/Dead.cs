@@ -92,7 +92,7 @@ public class Dead : MonoBehaviour
 
         // Plays once, when the score first exceeds the saved best, and only if a best has been
         // saved before.
-        if (Score == (LoadInt() + 1) && File.Exists(Application.persistentDataPath + "/HScore.txt"))//les score enregistrer donc la taille du script enregistrer
+        if (File.Exists(Application.persistentDataPath + "/HScore.txt") && Score == (LoadInt() + 1))//les score enregistrer donc la taille du script enregistrer
         {
             NHS.GetComponent<Animation>().Play();//animation nouveau meilleur score
         }

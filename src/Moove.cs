@@ -79,8 +79,7 @@ public class Moove : MonoBehaviour
                 // the y term is NormalScale.y minus about 0.43, which must stay above 0.
                 float YvalY = Mathf.Sqrt(1/(NormalScale.y - jumpPressure/35));
                 Body.transform.localScale = new Vector3(YvalY, NormalScale.y - jumpPressure/20, YvalY); // effet de contraction
-                // Copies the root transform's scale, not the squashed body scale.
-                GetComponent<BoxCollider>().size = transform.localScale; // pour que la collisiion corresponde
+                GetComponent<BoxCollider>().size = Body.transform.localScale; // pour que la collisiion corresponde
             }
             else
             {
@@ -94,6 +93,7 @@ public class Moove : MonoBehaviour
                                   (transform.TransformDirection(Vector3.forward).z * ForwardForce) * jumpPressure / 10) * JumpForce;
                     jumpPressure = 0;
                     Body.transform.localScale = NormalScale;
+                    GetComponent<BoxCollider>().size = NormalScale;
                     GetComponent<AudioSource>().PlayOneShot(Jump);
                     IsGrounded = false;
                 }

@@ -184,8 +184,9 @@ public class GameTests
     [Fact]
     public void HighScoreFileKeepsTheBest()
     {
-        var dead = Load("Jeu");
         var file = Path.Combine(Application.persistentDataPath, "HScore.txt");
+        File.WriteAllText(file, "0");
+        var dead = Load("Jeu");
         Host.Hold(0.5f);
         Assert.Equal("0", File.ReadAllText(file));
         Assert.True(dead.NHS.GetComponent<Animation>().isPlaying);

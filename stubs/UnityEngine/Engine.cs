@@ -250,7 +250,8 @@ public static class Engine
     static IEnumerable<MonoBehaviour> Scripts(List<GameObject> scene) =>
         scene.SelectMany(o => o.components.OfType<MonoBehaviour>().ToList()).Where(s => s.enabled && s.gameObject.activeInHierarchy);
 
-    // Falls and moves the bodies, pushes them out of the boxes they overlap, then sends the contacts that begin and end.
+    // Falls and moves the bodies, pushes them out of the boxes they overlap, stopping those that move into them, then
+    // sends the contacts that begin and end.
     static void Physics(List<GameObject> scene)
     {
         var boxes = scene.SelectMany(o => o.components.OfType<BoxCollider>()).ToList();
@@ -264,9 +265,10 @@ public static class Engine
                     var (overlap, axis) = Overlap(box, other);
                     if (overlap[axis] <= 0) continue;
                     var position = body.transform.position;
-                    position[axis] += box.transform.position[axis] < other.transform.position[axis] ? -overlap[axis] : overlap[axis];
+                    var push = box.transform.position[axis] < other.transform.position[axis] ? -overlap[axis] : overlap[axis];
+                    position[axis] += push;
                     body.transform.position = position;
-                    body.velocity = Vector3.zero;
+                    if (body.velocity[axis] * push <= 0) body.velocity = Vector3.zero;
                 }
         }
         var touching = new Dictionary<(BoxCollider, BoxCollider), (GameObject, GameObject)>();
