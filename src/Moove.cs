@@ -77,8 +77,8 @@ public class Moove : MonoBehaviour
 
                 // The widening is the inverse square root of the squashed height; at full charge
                 // the y term is NormalScale.y minus about 0.43, which must stay above 0.
-                float YvalY = Mathf.Sqrt(1/(NormalScale.y - jumpPressure/35));
-                Body.transform.localScale = new Vector3(YvalY, NormalScale.y - jumpPressure/20, YvalY); // effet de contraction
+                float scaleXZ = Mathf.Sqrt(1/(NormalScale.y - jumpPressure/35));
+                Body.transform.localScale = new Vector3(scaleXZ, NormalScale.y - jumpPressure/20, scaleXZ); // effet de contraction
                 GetComponent<BoxCollider>().size = Body.transform.localScale; // pour que la collisiion corresponde
             }
             else

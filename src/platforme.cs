@@ -77,8 +77,8 @@ public class platforme : MonoBehaviour
             {
                 // Shrinks linearly over time; a larger curve value at this score gives a slower
                 // shrink. A curve value of 0 divides by zero.
-                float scaleXYZ = NormalScale.x - ((Time.time - TimeStart) / CurveDirection.Evaluate(score) * Vitesse_reduc);
-                Body.transform.localScale = new Vector3(scaleXYZ, NormalScale.y, scaleXYZ);//la contraction du Body le de la platform se contracte
+                float scaleXZ = NormalScale.x - ((Time.time - TimeStart) / CurveDirection.Evaluate(score) * Vitesse_reduc);
+                Body.transform.localScale = new Vector3(scaleXZ, NormalScale.y, scaleXZ);//la contraction du Body le de la platform se contracte
 
                 // Below 0.05 the body is removed and the player gets a small upward push so it
                 // does not rest on a collider that is gone.
